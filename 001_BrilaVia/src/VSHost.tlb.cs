@@ -119,6 +119,10 @@ namespace BrilaVia
 		[DispId(212)]
 		[MethodImpl(MethodImplOptions.InternalCall)]
 		public virtual extern bool SpecialKeyDown([In] int WParam);
+
+		public virtual extern event IBrilaViaFormEvents_OnActivateEventHandler OnActivate;
+
+		public virtual extern event IBrilaViaFormEvents_OnDeactivateEventHandler OnDeactivate;
 	}
 
 	// BrilaVia.IBrilaViaFormEvents
@@ -143,12 +147,10 @@ namespace BrilaVia
 	}
 
 	// BrilaVia.IBrilaViaFormEvents_OnActivateEventHandler
-	[TypeLibType(TypeLibTypeFlags.FHidden)]
 	[ComVisible(false)]
 	public delegate void IBrilaViaFormEvents_OnActivateEventHandler();
 
 	// BrilaVia.IBrilaViaFormEvents_OnDeactivateEventHandler
-	[TypeLibType(TypeLibTypeFlags.FHidden)]
 	[ComVisible(false)]
 	public delegate void IBrilaViaFormEvents_OnDeactivateEventHandler();
 
@@ -198,12 +200,10 @@ namespace BrilaVia
 	}
 
 	// BrilaVia.ITMMXVSToolWindowEvents_OnActivateEventHandler
-	[TypeLibType(TypeLibTypeFlags.FHidden)]
 	[ComVisible(false)]
 	public delegate void ITMMXVSToolWindowEvents_OnActivateEventHandler();
 
 	// BrilaVia.ITMMXVSToolWindowEvents_OnDeactivateEventHandler
-	[TypeLibType(TypeLibTypeFlags.FHidden)]
 	[ComVisible(false)]
 	public delegate void ITMMXVSToolWindowEvents_OnDeactivateEventHandler();
 
@@ -229,6 +229,10 @@ namespace BrilaVia
 		[DispId(204)]
 		[MethodImpl(MethodImplOptions.InternalCall)]
 		public virtual extern void Command([In] int Cmd);
+
+		public virtual extern event ITMMXVSToolWindowEvents_OnActivateEventHandler OnActivate;
+
+		public virtual extern event ITMMXVSToolWindowEvents_OnDeactivateEventHandler OnDeactivate;
 	}
 
 	// BrilaVia.IVSSourceIndexerForm
@@ -276,12 +280,10 @@ namespace BrilaVia
 
 	// BrilaVia.IVSSourceIndexerFormEvents_OnActivateEventHandler
 	[ComVisible(false)]
-	[TypeLibType(TypeLibTypeFlags.FHidden)]
 	public delegate void IVSSourceIndexerFormEvents_OnActivateEventHandler();
 
 	// BrilaVia.IVSSourceIndexerFormEvents_OnDeactivateEventHandler
 	[ComVisible(false)]
-	[TypeLibType(TypeLibTypeFlags.FHidden)]
 	public delegate void IVSSourceIndexerFormEvents_OnDeactivateEventHandler();
 
 	// BrilaVia.VSSourceIndexerFormClass
@@ -306,6 +308,10 @@ namespace BrilaVia
 		[MethodImpl(MethodImplOptions.InternalCall)]
 		[DispId(204)]
 		public virtual extern void Command([In] int Cmd);
+
+		public virtual extern event IVSSourceIndexerFormEvents_OnActivateEventHandler OnActivate;
+
+		public virtual extern event IVSSourceIndexerFormEvents_OnDeactivateEventHandler OnDeactivate;
 	}
 
 	// BrilaVia.MMXVSEditorCommandsClass

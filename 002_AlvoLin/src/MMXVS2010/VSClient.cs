@@ -933,7 +933,7 @@ namespace MMXVS2010
 		public int GetParentWnd()
 		{
 			if (application!=null)
-				return application.DTE.MainWindow.HWnd;
+				return (int)application.DTE.MainWindow.HWnd;
 			return 0;
 		}
 

@@ -33,6 +33,78 @@ namespace MMXVSClient
 			outputWindowPane = AOutputWindowPane;
 		}
 
+		#region Event hooks
+		/// <summary>
+		/// Subscribes every handler below to the IDE's event sources; the sources are kept so that
+		/// UnhookEvents removes the same subscriptions.
+		/// </summary>
+		internal void HookEvents(_DTE application)
+		{
+			Events events = application.Events;
+			windowsEvents = events.get_WindowEvents(null);
+			windowsEvents.WindowActivated += new _dispWindowEvents_WindowActivatedEventHandler(WindowActivated);
+			windowsEvents.WindowClosing += new _dispWindowEvents_WindowClosingEventHandler(WindowClosing);
+			textEditorEvents = events.get_TextEditorEvents(null);
+			textEditorEvents.LineChanged += new _dispTextEditorEvents_LineChangedEventHandler(TextEditorLineChanged);
+			selectionEvents = events.SelectionEvents;
+			selectionEvents.OnChange += new _dispSelectionEvents_OnChangeEventHandler(SelectionChange);
+			documentEvents = events.get_DocumentEvents(null);
+			documentEvents.DocumentClosing += new _dispDocumentEvents_DocumentClosingEventHandler(DocumentClosing);
+			documentEvents.DocumentOpened += new _dispDocumentEvents_DocumentOpenedEventHandler(DocumentOpened);
+			documentEvents.DocumentSaved += new _dispDocumentEvents_DocumentSavedEventHandler(DocumentSaved);
+			solutionEvents = events.SolutionEvents;
+			solutionEvents.Renamed += new _dispSolutionEvents_RenamedEventHandler(SolutionRenamed);
+			solutionItemsEvents = events.SolutionItemsEvents;
+			solutionItemsEvents.ItemRenamed += new _dispProjectItemsEvents_ItemRenamedEventHandler(SolutionItemsEventsItemRenamed);
+			miscFileEvents = events.MiscFilesEvents;
+			miscFileEvents.ItemRenamed += new _dispProjectItemsEvents_ItemRenamedEventHandler(MiscFileEventsItemRenamed);
+			System.Windows.Forms.Application.Idle += new EventHandler(ApplicationIdle);
+		}
+
+		internal void UnhookEvents()
+		{
+			System.Windows.Forms.Application.Idle -= new EventHandler(ApplicationIdle);
+			if (windowsEvents != null)
+			{
+				windowsEvents.WindowActivated -= new _dispWindowEvents_WindowActivatedEventHandler(WindowActivated);
+				windowsEvents.WindowClosing -= new _dispWindowEvents_WindowClosingEventHandler(WindowClosing);
+				windowsEvents = null;
+			}
+			if (textEditorEvents != null)
+			{
+				textEditorEvents.LineChanged -= new _dispTextEditorEvents_LineChangedEventHandler(TextEditorLineChanged);
+				textEditorEvents = null;
+			}
+			if (selectionEvents != null)
+			{
+				selectionEvents.OnChange -= new _dispSelectionEvents_OnChangeEventHandler(SelectionChange);
+				selectionEvents = null;
+			}
+			if (documentEvents != null)
+			{
+				documentEvents.DocumentClosing -= new _dispDocumentEvents_DocumentClosingEventHandler(DocumentClosing);
+				documentEvents.DocumentOpened -= new _dispDocumentEvents_DocumentOpenedEventHandler(DocumentOpened);
+				documentEvents.DocumentSaved -= new _dispDocumentEvents_DocumentSavedEventHandler(DocumentSaved);
+				documentEvents = null;
+			}
+			if (solutionEvents != null)
+			{
+				solutionEvents.Renamed -= new _dispSolutionEvents_RenamedEventHandler(SolutionRenamed);
+				solutionEvents = null;
+			}
+			if (solutionItemsEvents != null)
+			{
+				solutionItemsEvents.ItemRenamed -= new _dispProjectItemsEvents_ItemRenamedEventHandler(SolutionItemsEventsItemRenamed);
+				solutionItemsEvents = null;
+			}
+			if (miscFileEvents != null)
+			{
+				miscFileEvents.ItemRenamed -= new _dispProjectItemsEvents_ItemRenamedEventHandler(MiscFileEventsItemRenamed);
+				miscFileEvents = null;
+			}
+		}
+		#endregion
+
 		#region Main event handlers
 		private void ApplicationIdle(object sender, EventArgs e)
 		{

@@ -24,7 +24,7 @@ namespace AlvoLin.Utils
 		// Create a Picture for an IDE
 		[DllImport("olepro32.dll", EntryPoint="OleCreatePictureIndirect")]
 		internal static extern int OleCreatePictureIndirect(ref PICTDESC pPictDesc, ref Guid riid,
-  			int fOwn, [MarshalAs(UnmanagedType.IDispatch)] ref object ppvObj);
+  			int fOwn, [In, Out, MarshalAs(UnmanagedType.IDispatch)] ref object ppvObj);
 
 		//The PICTDESC structure is used by the function CreatePictureIndirect to
 		//further define the type of image that is created, along with information
