@@ -10,13 +10,13 @@ namespace Stubs
 {
 	public class CommandBars : StandIn
 	{
-		internal readonly List<CommandBar> bars = new List<CommandBar>();
+		public readonly List<CommandBar> Bars = new List<CommandBar>();
 
 		public CommandBars() : base(typeof(Microsoft.VisualStudio.CommandBars.CommandBars))
 		{
 			CommandBar menuBar = new CommandBar("MenuBar");
 			CommandBar tools = new CommandBar("Tools");
-			bars.AddRange(new[] { menuBar, tools, new CommandBar("Code Window") });
+			Bars.AddRange(new[] { menuBar, tools, new CommandBar("Code Window") });
 			foreach (string caption in new[] { "&File", "&Edit", "&View", "&Tools", "&Help" })
 			{
 				// The Tools menu shows the Tools bar, so the two share an InstanceId.
@@ -27,7 +27,7 @@ namespace Stubs
 
 		public CommandBar get_Item(object Index)
 		{
-			CommandBar bar = bars.FirstOrDefault(b => b.Name.Equals(Index));
+			CommandBar bar = Bars.FirstOrDefault(b => b.Name.Equals(Index));
 			if (bar == null)
 				throw new ArgumentException("Value does not fall within the expected range.");
 			return bar;
@@ -36,7 +36,7 @@ namespace Stubs
 		public CommandBar Add(object Name, object Position, object MenuBar, object Temporary)
 		{
 			CommandBar bar = new CommandBar((string)Name) { Position = (MsoBarPosition)Position };
-			bars.Add(bar);
+			Bars.Add(bar);
 			return bar;
 		}
 	}
@@ -63,14 +63,14 @@ namespace Stubs
 
 	public class Controls : StandIn
 	{
-		internal readonly List<Control> list = new List<Control>();
+		public readonly List<Control> List = new List<Control>();
 
 		public Controls(CommandBar Bar) : base(typeof(CommandBarControls)) { this.Bar = Bar; }
 
 		public CommandBar Bar { get; private set; }
-		public int Count { get { return list.Count; } }
+		public int Count { get { return List.Count; } }
 
-		public IEnumerator GetEnumerator() { return list.Select(c => c.Face).ToList().GetEnumerator(); }
+		public IEnumerator GetEnumerator() { return List.Select(c => c.Face).ToList().GetEnumerator(); }
 
 		/// <summary>Before is the 1-based position; outside 1..Count+1 the control goes last.</summary>
 		public Control Add(object Type, object Id, object Parameter, object Before, object Temporary)
@@ -87,7 +87,7 @@ namespace Stubs
 
 		private T Insert<T>(T Control, int Before) where T : Control
 		{
-			list.Insert(Before >= 1 && Before <= list.Count + 1 ? Before - 1 : list.Count, Control);
+			List.Insert(Before >= 1 && Before <= List.Count + 1 ? Before - 1 : List.Count, Control);
 			Control.Parent = this;
 			return Control;
 		}
@@ -105,7 +105,7 @@ namespace Stubs
 		public bool Enabled { get; set; } = true;
 		public bool Visible { get; set; } = true;
 
-		public void Delete(object Temporary) { Parent.list.Remove(this); }
+		public void Delete(object Temporary) { Parent.List.Remove(this); }
 	}
 
 	public class Popup : Control
@@ -125,7 +125,7 @@ namespace Stubs
 		public stdole.StdPicture Picture { get; set; }
 		public stdole.StdPicture Mask { get; set; }
 		/// <summary>Set for a button a command placed (Command.AddControl).</summary>
-		internal Command Command;
+		public Command Command;
 
 		public event _CommandBarButtonEvents_ClickEventHandler Click;
 

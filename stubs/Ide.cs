@@ -32,7 +32,7 @@ namespace Stubs
 			Events = new IdeEvents();
 			ItemOperations = new ItemOperations(this);
 			foreach (string name in new[] { "Edit.Find", "Edit.FindinFiles", "Edit.FindAllReferences", "Refactor.Rename" })
-				Commands.list.Add(new Command(Commands, name, null));
+				Commands.List.Add(new Command(Commands, name, null));
 		}
 
 		public Dte DTE { get { return this; } }
@@ -72,7 +72,7 @@ namespace Stubs
 
 		public void ExecuteCommand(string CommandName, string CommandArgs)
 		{
-			Command command = Commands.list.FirstOrDefault(c => String.Compare(c.Name, CommandName, true) == 0);
+			Command command = Commands.List.FirstOrDefault(c => String.Compare(c.Name, CommandName, true) == 0);
 			if (command == null)
 				throw new COMException("Command \"" + CommandName + "\" is not valid.");
 			Commands.Run(command);
@@ -143,6 +143,9 @@ namespace Stubs
 
 		public Windows(Dte Dte) : base(typeof(EnvDTE.Windows)) { dte = Dte; }
 
+		/// <summary>The tool windows made, in order.</summary>
+		public readonly List<Window> ToolWindows = new List<Window>();
+
 		public Window Item(object index)
 		{
 			if (Constants.vsWindowKindOutput.Equals(index))
@@ -158,7 +161,9 @@ namespace Stubs
 			if (type == null)
 				throw new COMException("Class not registered: " + ProgID);
 			DocObj = Activator.CreateInstance(type);
-			return new Window(dte, Caption, null) { Object = DocObj, IsFloating = true, Height = 300 };
+			Window window = new Window(dte, Caption, null) { Object = DocObj, IsFloating = true, Height = 300 };
+			ToolWindows.Add(window);
+			return window;
 		}
 	}
 
@@ -273,26 +278,26 @@ namespace Stubs
 	public class Commands : StandIn
 	{
 		private readonly Dte dte;
-		internal readonly List<Command> list = new List<Command>();
+		public readonly List<Command> List = new List<Command>();
 
 		public Commands(Dte Dte) : base(typeof(Commands2)) { dte = Dte; }
 
-		public IEnumerator GetEnumerator() { return list.Select(c => c.Face).ToList().GetEnumerator(); }
+		public IEnumerator GetEnumerator() { return List.Select(c => c.Face).ToList().GetEnumerator(); }
 
 		/// <summary>The command is named after the add-in: ProgID.Name.</summary>
 		public Command AddNamedCommand(AddIn AddInInstance, string Name, string ButtonText, string Tooltip, bool MSOButton, int Bitmap, ref object[] ContextUIGUIDs, int vsCommandDisabledFlagsValue)
 		{
 			string name = AddInInstance.ProgID + "." + Name;
-			if (list.Any(c => c.Name == name))
+			if (List.Any(c => c.Name == name))
 				throw new ArgumentException("Command \"" + name + "\" already exists.");
 			Command command = new Command(this, name, AddInInstance) { ButtonText = ButtonText, DefaultStatus = (vsCommandStatus)vsCommandDisabledFlagsValue };
-			list.Add(command);
+			List.Add(command);
 			return command;
 		}
 
 		public void Raise(string Guid, int ID, ref object CustomIn, ref object CustomOut)
 		{
-			Run(list.First(c => c.Guid == Guid && c.ID == ID));
+			Run(List.First(c => c.Guid == Guid && c.ID == ID));
 		}
 
 		/// <summary>
@@ -360,7 +365,7 @@ namespace Stubs
 			}
 		}
 
-		public void Delete() { owner.list.Remove(this); }
+		public void Delete() { owner.List.Remove(this); }
 
 		/// <summary>A button on the bar that runs this command.</summary>
 		public object AddControl(object Owner, int Position)
