@@ -46,7 +46,7 @@ namespace Stubs
 		public ItemOperations ItemOperations { get; private set; }
 		public Window ActiveWindow { get; private set; }
 		public Document ActiveDocument { get { return activeDocument; } }
-		public IEnumerable Documents { get { return documents.Select(d => d.Face).ToList(); } }
+		public Documents Documents { get { return new Documents(documents); } }
 
 		/// <summary>The IDE's own commands that ran, in order.</summary>
 		public readonly List<string> Ran = new List<string>();
@@ -504,6 +504,15 @@ namespace Stubs
 			document.Window.Activate();
 			return document.Window;
 		}
+	}
+
+	public class Documents : StandIn
+	{
+		private readonly List<Document> list;
+
+		public Documents(List<Document> List) : base(typeof(EnvDTE.Documents)) { list = List; }
+
+		public IEnumerator GetEnumerator() { return list.Select(d => d.Face).ToList().GetEnumerator(); }
 	}
 
 	public class Document : StandIn
