@@ -11,11 +11,8 @@ namespace Stubs
 	{
 		public readonly List<string> Calls = new List<string>();
 
-		/// <summary>A call repeating the one before (the idle loop) is kept once.</summary>
 		protected void Record(string Call)
 		{
-			if (Calls.Count > 0 && Calls[Calls.Count - 1] == Call)
-				return;
 			Calls.Add(Call);
 			Console.WriteLine(GetType().Name + ": " + Call);
 		}
@@ -37,7 +34,12 @@ namespace Stubs
 		public void ModuleOpened(string FileName) { Record("ModuleOpened " + FileName); }
 		public void ModuleClosed(string FileName) { Record("ModuleClosed " + FileName); }
 		public void EditorCommand(int Cmd) { Record("EditorCommand " + Cmd); }
-		public void ApplicationIdle() { Record("ApplicationIdle"); }
+		/// <summary>The idle loop's calls in a row are kept once.</summary>
+		public void ApplicationIdle()
+		{
+			if (Calls.Count == 0 || Calls[Calls.Count - 1] != "ApplicationIdle")
+				Record("ApplicationIdle");
+		}
 		public void ApplicationActivate() { Record("ApplicationActivate"); }
 		public bool SpecialKeyDown(int WParam) { Record("SpecialKeyDown " + WParam); return false; }
 	}

@@ -50,7 +50,10 @@ namespace Tests
 				Popup context = (Popup)host.Bar("Code Window").Controls.List[0];
 				Assert.Equal("MelviLio Code Explorer", context.Caption);
 				Assert.Equal(top.Controls.List.Select(c => c.Caption), context.Controls.List.Select(c => c.Caption));
-				Assert.Equal("Add Class", ((Popup)top.Controls.List.First(c => c.Caption == "Add")).Controls.List[0].Caption);
+				Popup add = (Popup)top.Controls.List.First(c => c.Caption == "Add");
+				Assert.Equal("Add Class", add.Controls.List[0].Caption);
+				Assert.True(Find(add.Controls, "AddField").BeginGroup && top.Controls.List.First(c => c.Caption == "Navigate && Move").BeginGroup);
+				Assert.False(Find(add.Controls, "AddMethod").BeginGroup);
 
 				var toolbar = host.Bar("MelviLio Code Explorer").Controls.List.Cast<Button>().ToList();
 				Assert.Equal(67, toolbar.Count);
