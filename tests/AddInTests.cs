@@ -57,6 +57,7 @@ namespace Tests
 
 				var toolbar = host.Bar("MelviLio Code Explorer").Controls.List.Cast<Button>().ToList();
 				Assert.Equal(67, toolbar.Count);
+				Assert.Equal(new[] { "ShowExplorer", "LocateEntity" }, toolbar.Take(2).Select(b => b.Tag));
 				Assert.All(toolbar, b => Assert.True(b.Picture != null && b.Mask != null && b.TooltipText != ""));
 			}
 		}

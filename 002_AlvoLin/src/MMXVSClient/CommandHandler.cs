@@ -536,7 +536,7 @@ namespace MMXVSClient {
 
         // Toolbar
         if (action.Image != null) {
-          ctlButton = OfficeHelper.CreateCommandButtonIconAndCaption(welretecToolbar, "", action.Image, welretecToolbar.Controls.Count, action.Separator, action.MaskColor);
+          ctlButton = OfficeHelper.CreateCommandButtonIconAndCaption(welretecToolbar, "", action.Image, welretecToolbar.Controls.Count + 1, action.Separator, action.MaskColor);
           InitialWireButton(ctlButton, action);
         }
       }
