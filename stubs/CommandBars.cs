@@ -50,7 +50,7 @@ namespace Stubs
 		{
 			this.Name = Name;
 			InstanceId = ++lastInstanceId;
-			controls = new Controls(this);
+			controls = new Controls();
 		}
 
 		public string Name { get; private set; }
@@ -65,9 +65,8 @@ namespace Stubs
 	{
 		public readonly List<Control> List = new List<Control>();
 
-		public Controls(CommandBar Bar) : base(typeof(CommandBarControls)) { this.Bar = Bar; }
+		public Controls() : base(typeof(CommandBarControls)) { }
 
-		public CommandBar Bar { get; private set; }
 		public int Count { get { return List.Count; } }
 
 		public IEnumerator GetEnumerator() { return List.Select(c => c.Face).ToList().GetEnumerator(); }

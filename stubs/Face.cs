@@ -49,7 +49,7 @@ namespace Stubs
 		}
 
 		/// <summary>A stand-in's face becomes the stand-in again; a missing argument, null.</summary>
-		public static object Unwrap(object Value)
+		private static object Unwrap(object Value)
 		{
 			if (Value == Type.Missing)
 				return null;
