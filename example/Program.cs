@@ -1,10 +1,12 @@
 // Plays the IDE's part: loads the add-in through MMXVS2010.AddIn, connects it to the Visual Studio
 // stand-in, opens each file named on the command line, executes each command named after them
-// (action names without the prefix), and shuts the add-in down.
+// (action names without the prefix; a refused one is printed and skipped), and shuts the add-in
+// down.
 using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using System.Xml.Linq;
 using EnvDTE;
@@ -33,7 +35,14 @@ static class Program
 		foreach (string command in args.Where(a => !File.Exists(a)))
 		{
 			Console.WriteLine("Execute " + command);
-			dte.ExecuteCommand(className + "." + command, "");
+			try
+			{
+				dte.ExecuteCommand(className + "." + command, "");
+			}
+			catch (COMException e)
+			{
+				Console.WriteLine("Refused: " + e.Message);
+			}
 			Pump();
 		}
 		client.OnDisconnection(ext_DisconnectMode.ext_dm_HostShutdown, ref custom);

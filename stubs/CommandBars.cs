@@ -14,13 +14,13 @@ namespace Stubs
 
 		public CommandBars() : base(typeof(Microsoft.VisualStudio.CommandBars.CommandBars))
 		{
-			CommandBar menuBar = new CommandBar("MenuBar");
-			CommandBar tools = new CommandBar("Tools");
-			Bars.AddRange(new[] { menuBar, tools, new CommandBar("Code Window") });
+			CommandBar menuBar = new CommandBar("MenuBar", this);
+			CommandBar tools = new CommandBar("Tools", this);
+			Bars.AddRange(new[] { menuBar, tools, new CommandBar("Code Window", this) });
 			foreach (string caption in new[] { "&File", "&Edit", "&View", "&Tools", "&Help" })
 			{
 				// The Tools menu shows the Tools bar, so the two share an InstanceId.
-				Popup popup = menuBar.controls.AddPopup(0, caption == "&Tools" ? tools : new CommandBar(caption));
+				Popup popup = menuBar.controls.AddPopup(0, caption == "&Tools" ? tools : new CommandBar(caption, this));
 				popup.Caption = caption;
 			}
 		}
@@ -35,7 +35,7 @@ namespace Stubs
 
 		public CommandBar Add(object Name, object Position, object MenuBar, object Temporary)
 		{
-			CommandBar bar = new CommandBar((string)Name) { Position = (MsoBarPosition)Position };
+			CommandBar bar = new CommandBar((string)Name, this) { Position = (MsoBarPosition)Position };
 			Bars.Add(bar);
 			return bar;
 		}
@@ -46,11 +46,11 @@ namespace Stubs
 		private static int lastInstanceId;
 		internal readonly Controls controls;
 
-		public CommandBar(string Name) : base(typeof(Microsoft.VisualStudio.CommandBars.CommandBar))
+		public CommandBar(string Name, CommandBars Root) : base(typeof(Microsoft.VisualStudio.CommandBars.CommandBar))
 		{
 			this.Name = Name;
 			InstanceId = ++lastInstanceId;
-			controls = new Controls();
+			controls = new Controls(Root);
 		}
 
 		public string Name { get; private set; }
@@ -64,8 +64,9 @@ namespace Stubs
 	public class Controls : StandIn
 	{
 		public readonly List<Control> List = new List<Control>();
+		internal readonly CommandBars Root;
 
-		public Controls() : base(typeof(CommandBarControls)) { }
+		public Controls(CommandBars Root) : base(typeof(CommandBarControls)) { this.Root = Root; }
 
 		public int Count { get { return List.Count; } }
 
@@ -76,13 +77,19 @@ namespace Stubs
 		{
 			int position = Before is int ? (int)Before : 0;
 			if (Convert.ToInt32(Type) == (int)MsoControlType.msoControlPopup)
-				return AddPopup(position, new CommandBar(""));
+				return AddPopup(position, new CommandBar("", Root));
 			return AddButton(position);
 		}
 
 		internal Popup AddPopup(int Before, CommandBar Bar) { return Insert(new Popup(Bar), Before); }
 
 		internal Button AddButton(int Before) { return Insert(new Button(), Before); }
+
+		/// <summary>The buttons here and in the popups below.</summary>
+		internal IEnumerable<Button> Buttons()
+		{
+			return List.OfType<Button>().Concat(List.OfType<Popup>().SelectMany(p => p.Controls.Buttons()));
+		}
 
 		private T Insert<T>(T Control, int Before) where T : Control
 		{
@@ -128,7 +135,10 @@ namespace Stubs
 
 		public event _CommandBarButtonEvents_ClickEventHandler Click;
 
-		/// <summary>A command's button runs it; any other raises Click.</summary>
+		/// <summary>
+		/// A command's button runs it; any other raises Click on each button of these command bars
+		/// that carries its Tag, as the IDE does.
+		/// </summary>
 		public void Execute()
 		{
 			if (Command != null)
@@ -137,8 +147,10 @@ namespace Stubs
 				return;
 			}
 			bool cancel = false;
-			if (Click != null)
-				Click((CommandBarButton)Face, ref cancel);
+			var twins = Tag == null ? new[] { this } : Parent.Root.Bars.SelectMany(b => b.controls.Buttons()).Distinct().Where(b => b.Tag == Tag);
+			foreach (Button button in twins)
+				if (button.Click != null)
+					button.Click((CommandBarButton)Face, ref cancel);
 		}
 	}
 }

@@ -31,6 +31,13 @@ namespace Tests
 			return Controls.List.First(c => c.Tag == Tag);
 		}
 
+		static void ClickOnce(Host Host, Stubs.Controls Controls)
+		{
+			int calls = Host.EditorCommands.Calls.Count;
+			((Button)Find(Controls, "AddInterface")).Execute();
+			Assert.Equal(new[] { "ExecuteCommand 1" }, Host.EditorCommands.Calls.Skip(calls));
+		}
+
 		[Fact]
 		public void Load_MakesPaneWindowsCommandsMenusAndToolbar()
 		{
@@ -40,6 +47,7 @@ namespace Tests
 				Assert.All(host.Dte.Windows.ToolWindows, w => Assert.True(w.Visible));
 				Assert.Same(host.Client, host.Explorer.Client);
 				Assert.Equal(new[] { "Connect" }, host.Indexer.Calls);
+				Assert.Equal(new[] { "Connect" }, ((ToolsWindow)host.Window("WELRETEC :: tools").Object).Calls);
 				Assert.Equal(new object[] { "Text Editor::Ctrl+Alt+1" }, (object[])host.Command("MemberSearchBar").Bindings);
 				Assert.Empty((object[])host.Command("ShowExplorer").Bindings);
 				Assert.Same(host.Command("Load_WELRETEC"), ((Button)host.Bar("Tools").Controls.List[0]).Command);
@@ -84,6 +92,7 @@ namespace Tests
 				host.Disconnect();
 				Assert.Equal("Disconnect", host.Explorer.Calls.Last());
 				Assert.Equal("Disconnect", host.Indexer.Calls.Last());
+				Assert.Equal("Disconnect", ((ToolsWindow)host.Window("WELRETEC :: tools").Object).Calls.Last());
 				Assert.All(host.Dte.Windows.ToolWindows, w => Assert.True(w.Closed));
 				Assert.Equal("Passivate", host.EditorCommands.Calls.Last());
 				Assert.DoesNotContain(host.Bar("MenuBar").Controls.List, c => c.Caption == "MM&X");
@@ -122,9 +131,14 @@ namespace Tests
 				host.Dte.ExecuteCommand(Host.Prefix + "ModuleSearch", "");
 				Assert.True(host.Window("MM Code Explorer").Focused);
 
+				Assert.Equal(new[] { "ExecuteCommand 0", "ExecuteCommand 62", "ExecuteCommand 73" }, host.EditorCommands.Calls);
+
+				// The top menu's, the "Code Window" popup's and the toolbar's button share a Tag: each click runs the action once.
 				Popup top = (Popup)host.Bar("MenuBar").Controls.List.First(c => c.Caption == "MM&X");
-				((Button)Find(((Popup)top.Controls.List.First(c => c.Caption == "Add")).Controls, "AddInterface")).Execute();
-				Assert.Equal(new[] { "ExecuteCommand 0", "ExecuteCommand 62", "ExecuteCommand 73", "ExecuteCommand 1" }, host.EditorCommands.Calls);
+				Popup context = (Popup)host.Bar("Code Window").Controls.List[0];
+				foreach (Popup menu in new[] { top, context })
+					ClickOnce(host, ((Popup)menu.Controls.List.First(c => c.Caption == "Add")).Controls);
+				ClickOnce(host, host.Bar("MelviLio Code Explorer").Controls);
 			}
 		}
 

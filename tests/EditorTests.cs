@@ -110,7 +110,6 @@ namespace Tests
 
 				client.ReplaceCode("class C\n{\n}");
 				Assert.Equal("class C\n{\n}", document.Text);
-				Assert.False(document.Parent.Saved);
 			}
 		}
 

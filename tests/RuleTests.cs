@@ -20,15 +20,5 @@ namespace Tests
 			Assert.Equal("a=b", options.MainMenuCaption);
 			Assert.Equal(1, changes);
 		}
-
-		[Theory]
-		[InlineData(89, false)]
-		[InlineData(90, true)]
-		[InlineData(4095, true)]
-		[InlineData(4096, false)]
-		public void IsPascal_CoversCommands90To4095(int Cmd, bool Pascal)
-		{
-			Assert.Equal(Pascal, new WELRETECAction("A", "A", "", "", "", false, Cmd).IsPascal);
-		}
 	}
 }

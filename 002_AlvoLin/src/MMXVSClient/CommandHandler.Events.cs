@@ -43,14 +43,18 @@ namespace MMXVSClient {
     }
 
     /// <summary>
-    /// The Tag names the action, which ButtonClick and the Pascal update look up; the button
-    /// stays listed until UnwireButtons.
+    /// The Tag names the action, which ButtonClick and the Pascal update look up. A click raises
+    /// Click on every hooked button with the same Tag, so only the action's first button is hooked;
+    /// it stays listed until UnwireButtons.
     /// </summary>
     private void InitialWireButton(CommandBarButton Button, WELRETECAction Action) {
       Button.Tag = Action.Name;
       Button.TooltipText = Action.Hint;
-      Button.Click += new ClickEventHandler(ButtonClick);
-      FWiredButtons.Add(Button);
+      if (!Action.wired) {
+        Button.Click += new ClickEventHandler(ButtonClick);
+        FWiredButtons.Add(Button);
+        Action.wired = true;
+      }
     }
 
     private void UnwireButtons() {

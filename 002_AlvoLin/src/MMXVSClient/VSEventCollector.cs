@@ -35,8 +35,9 @@ namespace MMXVSClient
 
 		#region Event hooks
 		/// <summary>
-		/// Subscribes every handler below to the IDE's event sources; the sources are kept so that
-		/// UnhookEvents removes the same subscriptions.
+		/// Subscribes the handlers below to the IDE's event sources, all but ApplicationActivate, for
+		/// which the IDE has no event; the sources are kept so that UnhookEvents removes the same
+		/// subscriptions.
 		/// </summary>
 		internal void HookEvents(_DTE application)
 		{
