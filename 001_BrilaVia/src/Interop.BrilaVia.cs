@@ -147,9 +147,10 @@ namespace BrilaVia {
             try
             {
                 int count;
-                // The count is taken once, before the scan. Every path that changes the list also
-                // leaves the loop at once, so the stale count is never used after a removal.
-                count = m_aEventSinkHelpers.Count;
+                // The count is taken once, before the scan, and is 0 while no list exists. Every
+                // path that changes the list also leaves the loop at once, so the stale count is
+                // never used after a removal.
+                count = (m_aEventSinkHelpers == null) ? 0 : m_aEventSinkHelpers.Count;
                 int pos;
                 pos = 0;
                 if ((0 < count))
@@ -220,7 +221,7 @@ namespace BrilaVia {
             try
             {
                 int count;
-                count = m_aEventSinkHelpers.Count;
+                count = (m_aEventSinkHelpers == null) ? 0 : m_aEventSinkHelpers.Count;
                 int pos;
                 pos = 0;
                 if ((0 < count))
@@ -364,7 +365,7 @@ namespace BrilaVia {
             try
             {
                 int count;
-                count = m_aEventSinkHelpers.Count;
+                count = (m_aEventSinkHelpers == null) ? 0 : m_aEventSinkHelpers.Count;
                 int pos;
                 pos = 0;
                 if ((0 < count))
@@ -425,7 +426,7 @@ namespace BrilaVia {
             try
             {
                 int count;
-                count = m_aEventSinkHelpers.Count;
+                count = (m_aEventSinkHelpers == null) ? 0 : m_aEventSinkHelpers.Count;
                 int pos;
                 pos = 0;
                 if ((0 < count))
@@ -561,7 +562,7 @@ namespace BrilaVia {
             try
             {
                 int count;
-                count = m_aEventSinkHelpers.Count;
+                count = (m_aEventSinkHelpers == null) ? 0 : m_aEventSinkHelpers.Count;
                 int pos;
                 pos = 0;
                 if ((0 < count))
@@ -622,7 +623,7 @@ namespace BrilaVia {
             try
             {
                 int count;
-                count = m_aEventSinkHelpers.Count;
+                count = (m_aEventSinkHelpers == null) ? 0 : m_aEventSinkHelpers.Count;
                 int pos;
                 pos = 0;
                 if ((0 < count))
