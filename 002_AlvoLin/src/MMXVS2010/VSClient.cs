@@ -139,7 +139,7 @@ namespace MMXVS2010
 				BrilaVia.VSSourceIndexerForm Indexer=sourceIndexerWindow.Object as BrilaVia.VSSourceIndexerForm;
 				ErrCode=81;
 				Indexer.Connect();
-                ErrCode = 91;
+                ErrCode = 96;
 			
 				// The event collector is created only after all three windows exist, because it is
 				// handed the explorer and indexer objects.
@@ -188,7 +188,8 @@ namespace MMXVS2010
 				BrilaVia.BrilaViaForm FExplorer = explorerWindow.Object as BrilaVia.BrilaViaForm;
 				// Each hosted form is disconnected before its window is closed, while the form
 				// object can still be reached through the window.
-				FExplorer.Disconnect();
+				if (FExplorer != null)
+					FExplorer.Disconnect();
 				FExplorer = null;
 				explorerWindow.Close(EnvDTE.vsSaveChanges.vsSaveChangesNo);
 				explorerWindow = null;
@@ -197,7 +198,8 @@ namespace MMXVS2010
 			if (mmxvsToolWindow != null)
 			{
 				BrilaVia.MMXVSToolWindow WELRETECToolWindow = mmxvsToolWindow.Object as BrilaVia.MMXVSToolWindow;
-				WELRETECToolWindow.Disconnect();
+				if (WELRETECToolWindow != null)
+					WELRETECToolWindow.Disconnect();
 				WELRETECToolWindow = null;
 				mmxvsToolWindow.Close(vsSaveChanges.vsSaveChangesNo);
 				mmxvsToolWindow = null;
@@ -206,7 +208,8 @@ namespace MMXVS2010
 			if (sourceIndexerWindow != null)
 			{
 				BrilaVia.VSSourceIndexerForm SourceIndexer = sourceIndexerWindow.Object as BrilaVia.VSSourceIndexerForm;
-				SourceIndexer.Disconnect();
+				if (SourceIndexer != null)
+					SourceIndexer.Disconnect();
 				SourceIndexer = null;
 				sourceIndexerWindow.Close(vsSaveChanges.vsSaveChangesNo);
 				sourceIndexerWindow = null;

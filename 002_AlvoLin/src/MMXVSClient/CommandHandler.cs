@@ -452,7 +452,7 @@ namespace MMXVSClient {
       CommandBar menuBar = oCommandBars["MenuBar"];
       CommandBar toolsToolbar = oCommandBars["Tools"];
       // If no Tools menu is found, the new menu goes after the last control.
-      int ToolsMenuPos = menuBar.Controls.Count;
+      int ToolsMenuPos = menuBar.Controls.Count + 1;
 
       int Idx = 0;
       int ToolsInstId = toolsToolbar.InstanceId;

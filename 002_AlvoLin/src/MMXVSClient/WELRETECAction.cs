@@ -188,8 +188,10 @@ namespace MMXVSClient
             // Image stays null.
             if (st != null)
             {
-                // The as-cast yields null if the decoded image is not a Bitmap.
-                this.Image = System.Drawing.Image.FromStream(st) as System.Drawing.Bitmap;
+                // An image read from a stream needs that stream for its lifetime, so a copy is
+                // kept and the stream can be closed.
+                using (System.Drawing.Image streamImage = System.Drawing.Image.FromStream(st))
+                    this.Image = new System.Drawing.Bitmap(streamImage);
                 st.Close();
                 st = null;
             }
