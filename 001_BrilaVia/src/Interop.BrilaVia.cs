@@ -65,39 +65,16 @@ namespace BrilaVia {
         private System.Collections.ArrayList m_aEventSinkHelpers;
         private System.Runtime.InteropServices.UCOMIConnectionPoint m_ConnectionPoint;
         /// <summary>
-        /// Looks up the connection point for the event interface whose IID is held in the byte
-        /// array. A new, empty helper list is created with every lookup, so calling this again
-        /// discards any helpers still listed.
+        /// Looks up the connection point for the event interface by its IID. A new, empty helper
+        /// list is created with every lookup, so calling this again discards any helpers still
+        /// listed.
         /// </summary>
         private void Init()
         {
-            System.Runtime.InteropServices.UCOMIConnectionPoint tmp;
-            tmp = null;
-            System.Guid _Guid;
-            byte[] _Guid_bytes = new byte[16];
-			_Guid_bytes[0] = 12;
-			_Guid_bytes[1] = 77;
-			_Guid_bytes[2] = 179;
-			_Guid_bytes[3] = 186;
-			_Guid_bytes[4] = 164;
-			_Guid_bytes[5] = 195;
-			_Guid_bytes[6] = 34;
-			_Guid_bytes[7] = 79;
-			_Guid_bytes[8] = 155;
-			_Guid_bytes[9] = 204;
-			_Guid_bytes[10] = 4;
-			_Guid_bytes[11] = 231;
-			_Guid_bytes[12] = 254;
-			_Guid_bytes[13] = 132;
-			_Guid_bytes[14] = 131;
-			_Guid_bytes[15] = 163;
-			// The Guid(byte[]) constructor takes exactly 16 bytes. The first eight are read in the
-			// little-endian field layout, not in the order of the printed form.
-			_Guid = new Guid(_Guid_bytes);
-            // The connection point is located by interface ID, so the array must match the event
+            System.Guid eventInterfaceId = typeof(IVSSourceIndexerFormEvents).GUID;
+            // The connection point is located by interface ID, so it must be the ID of the event
             // interface the host fires. Otherwise the lookup fails and no events arrive.
-            m_ConnectionPointContainer.FindConnectionPoint(ref _Guid, out tmp);
-            m_ConnectionPoint = ((System.Runtime.InteropServices.UCOMIConnectionPoint)(tmp));
+            m_ConnectionPointContainer.FindConnectionPoint(ref eventInterfaceId, out m_ConnectionPoint);
             m_aEventSinkHelpers = new System.Collections.ArrayList();
         }
         /// <summary>
@@ -115,10 +92,8 @@ namespace BrilaVia {
                 {
                     Init();
                 }
-                IVSSourceIndexerFormEvents_SinkHelper sinkHelper;
-                sinkHelper = new IVSSourceIndexerFormEvents_SinkHelper();
+                IVSSourceIndexerFormEvents_SinkHelper sinkHelper = new IVSSourceIndexerFormEvents_SinkHelper();
                 int cookie;
-                cookie = 0;
                 // Advise runs before the helper is stored. If it throws, nothing is added to the
                 // list and no cookie is recorded.
                 m_ConnectionPoint.Advise(sinkHelper, out cookie);
@@ -146,19 +121,16 @@ namespace BrilaVia {
             System.Threading.Monitor.Enter(this);
             try
             {
-                int count;
                 // The count is taken once, before the scan, and is 0 while no list exists. Every
                 // path that changes the list also leaves the loop at once, so the stale count is
                 // never used after a removal.
-                count = (m_aEventSinkHelpers == null) ? 0 : m_aEventSinkHelpers.Count;
-                int pos;
-                pos = 0;
+                int count = (m_aEventSinkHelpers == null) ? 0 : m_aEventSinkHelpers.Count;
+                int pos = 0;
                 if ((0 < count))
                 {
                     do
                     {
-                        IVSSourceIndexerFormEvents_SinkHelper sinkHelper;
-                        sinkHelper = ((IVSSourceIndexerFormEvents_SinkHelper)(m_aEventSinkHelpers[pos]));
+                        IVSSourceIndexerFormEvents_SinkHelper sinkHelper = ((IVSSourceIndexerFormEvents_SinkHelper)(m_aEventSinkHelpers[pos]));
                         // Delegate equality compares target and method, so a newly built delegate
                         // for the same method on the same object matches. Helpers for the other
                         // event have a null field here and are skipped.
@@ -201,10 +173,8 @@ namespace BrilaVia {
                 {
                     Init();
                 }
-                IVSSourceIndexerFormEvents_SinkHelper sinkHelper;
-                sinkHelper = new IVSSourceIndexerFormEvents_SinkHelper();
+                IVSSourceIndexerFormEvents_SinkHelper sinkHelper = new IVSSourceIndexerFormEvents_SinkHelper();
                 int cookie;
-                cookie = 0;
                 m_ConnectionPoint.Advise(sinkHelper, out cookie);
                 sinkHelper.m_dwCookie = cookie;
                 sinkHelper.m_OnActivateDelegate = obj;
@@ -220,16 +190,13 @@ namespace BrilaVia {
             System.Threading.Monitor.Enter(this);
             try
             {
-                int count;
-                count = (m_aEventSinkHelpers == null) ? 0 : m_aEventSinkHelpers.Count;
-                int pos;
-                pos = 0;
+                int count = (m_aEventSinkHelpers == null) ? 0 : m_aEventSinkHelpers.Count;
+                int pos = 0;
                 if ((0 < count))
                 {
                     do
                     {
-                        IVSSourceIndexerFormEvents_SinkHelper sinkHelper;
-                        sinkHelper = ((IVSSourceIndexerFormEvents_SinkHelper)(m_aEventSinkHelpers[pos]));
+                        IVSSourceIndexerFormEvents_SinkHelper sinkHelper = ((IVSSourceIndexerFormEvents_SinkHelper)(m_aEventSinkHelpers[pos]));
                         if (((sinkHelper.m_OnActivateDelegate != null) && sinkHelper.m_OnActivateDelegate.Equals(obj)))
                         {
                             m_aEventSinkHelpers.RemoveAt(pos);
@@ -305,31 +272,10 @@ namespace BrilaVia {
         private System.Runtime.InteropServices.UCOMIConnectionPoint m_ConnectionPoint;
         private void Init()
         {
-            System.Runtime.InteropServices.UCOMIConnectionPoint tmp;
-            tmp = null;
-            System.Guid _Guid;
-            byte[] _Guid_bytes = new byte[16];
-			_Guid_bytes[0] = 19;
-			_Guid_bytes[1] = 230;
-			_Guid_bytes[2] = 177;
-			_Guid_bytes[3] = 80;
-			_Guid_bytes[4] = 98;
-			_Guid_bytes[5] = 103;
-			_Guid_bytes[6] = 241;
-			_Guid_bytes[7] = 72;
-			_Guid_bytes[8] = 168;
-			_Guid_bytes[9] = 97;
-			_Guid_bytes[10] = 232;
-			_Guid_bytes[11] = 91;
-			_Guid_bytes[12] = 207;
-			_Guid_bytes[13] = 225;
-			_Guid_bytes[14] = 101;
-			_Guid_bytes[15] = 200;
-			_Guid = new Guid(_Guid_bytes);
+            System.Guid eventInterfaceId = typeof(IBrilaViaFormEvents).GUID;
             // Uses a different interface ID from the other providers. Each provider must look up
             // the connection point for its own event interface.
-            m_ConnectionPointContainer.FindConnectionPoint(ref _Guid, out tmp);
-            m_ConnectionPoint = ((System.Runtime.InteropServices.UCOMIConnectionPoint)(tmp));
+            m_ConnectionPointContainer.FindConnectionPoint(ref eventInterfaceId, out m_ConnectionPoint);
             m_aEventSinkHelpers = new System.Collections.ArrayList();
         }
         public void add_OnDeactivate(IBrilaViaFormEvents_OnDeactivateEventHandler obj)
@@ -341,10 +287,8 @@ namespace BrilaVia {
                 {
                     Init();
                 }
-                IBrilaViaFormEvents_SinkHelper sinkHelper;
-                sinkHelper = new IBrilaViaFormEvents_SinkHelper();
+                IBrilaViaFormEvents_SinkHelper sinkHelper = new IBrilaViaFormEvents_SinkHelper();
                 int cookie;
-                cookie = 0;
                 m_ConnectionPoint.Advise(sinkHelper, out cookie);
                 sinkHelper.m_dwCookie = cookie;
                 sinkHelper.m_OnDeactivateDelegate = obj;
@@ -364,16 +308,13 @@ namespace BrilaVia {
             System.Threading.Monitor.Enter(this);
             try
             {
-                int count;
-                count = (m_aEventSinkHelpers == null) ? 0 : m_aEventSinkHelpers.Count;
-                int pos;
-                pos = 0;
+                int count = (m_aEventSinkHelpers == null) ? 0 : m_aEventSinkHelpers.Count;
+                int pos = 0;
                 if ((0 < count))
                 {
                     do
                     {
-                        IBrilaViaFormEvents_SinkHelper sinkHelper;
-                        sinkHelper = ((IBrilaViaFormEvents_SinkHelper)(m_aEventSinkHelpers[pos]));
+                        IBrilaViaFormEvents_SinkHelper sinkHelper = ((IBrilaViaFormEvents_SinkHelper)(m_aEventSinkHelpers[pos]));
                         if (((sinkHelper.m_OnDeactivateDelegate != null) && sinkHelper.m_OnDeactivateDelegate.Equals(obj)))
                         {
                             m_aEventSinkHelpers.RemoveAt(pos);
@@ -406,10 +347,8 @@ namespace BrilaVia {
                 {
                     Init();
                 }
-                IBrilaViaFormEvents_SinkHelper sinkHelper;
-                sinkHelper = new IBrilaViaFormEvents_SinkHelper();
+                IBrilaViaFormEvents_SinkHelper sinkHelper = new IBrilaViaFormEvents_SinkHelper();
                 int cookie;
-                cookie = 0;
                 m_ConnectionPoint.Advise(sinkHelper, out cookie);
                 sinkHelper.m_dwCookie = cookie;
                 sinkHelper.m_OnActivateDelegate = obj;
@@ -425,16 +364,13 @@ namespace BrilaVia {
             System.Threading.Monitor.Enter(this);
             try
             {
-                int count;
-                count = (m_aEventSinkHelpers == null) ? 0 : m_aEventSinkHelpers.Count;
-                int pos;
-                pos = 0;
+                int count = (m_aEventSinkHelpers == null) ? 0 : m_aEventSinkHelpers.Count;
+                int pos = 0;
                 if ((0 < count))
                 {
                     do
                     {
-                        IBrilaViaFormEvents_SinkHelper sinkHelper;
-                        sinkHelper = ((IBrilaViaFormEvents_SinkHelper)(m_aEventSinkHelpers[pos]));
+                        IBrilaViaFormEvents_SinkHelper sinkHelper = ((IBrilaViaFormEvents_SinkHelper)(m_aEventSinkHelpers[pos]));
                         if (((sinkHelper.m_OnActivateDelegate != null) && sinkHelper.m_OnActivateDelegate.Equals(obj)))
                         {
                             m_aEventSinkHelpers.RemoveAt(pos);
@@ -505,29 +441,8 @@ namespace BrilaVia {
         private System.Runtime.InteropServices.UCOMIConnectionPoint m_ConnectionPoint;
         private void Init()
         {
-            System.Runtime.InteropServices.UCOMIConnectionPoint tmp;
-            tmp = null;
-            System.Guid _Guid;
-            byte[] _Guid_bytes = new byte[16];
-			_Guid_bytes[0] = 204;
-			_Guid_bytes[1] = 140;
-			_Guid_bytes[2] = 200;
-			_Guid_bytes[3] = 181;
-			_Guid_bytes[4] = 22;
-			_Guid_bytes[5] = 214;
-			_Guid_bytes[6] = 182;
-			_Guid_bytes[7] = 73;
-			_Guid_bytes[8] = 181;
-			_Guid_bytes[9] = 42;
-			_Guid_bytes[10] = 5;
-			_Guid_bytes[11] = 169;
-			_Guid_bytes[12] = 94;
-			_Guid_bytes[13] = 121;
-			_Guid_bytes[14] = 93;
-			_Guid_bytes[15] = 51;
-			_Guid = new Guid(_Guid_bytes);
-            m_ConnectionPointContainer.FindConnectionPoint(ref _Guid, out tmp);
-            m_ConnectionPoint = ((System.Runtime.InteropServices.UCOMIConnectionPoint)(tmp));
+            System.Guid eventInterfaceId = typeof(ITMMXVSToolWindowEvents).GUID;
+            m_ConnectionPointContainer.FindConnectionPoint(ref eventInterfaceId, out m_ConnectionPoint);
             m_aEventSinkHelpers = new System.Collections.ArrayList();
         }
         public void add_OnDeactivate(ITMMXVSToolWindowEvents_OnDeactivateEventHandler obj)
@@ -539,10 +454,8 @@ namespace BrilaVia {
                 {
                     Init();
                 }
-                ITMMXVSToolWindowEvents_SinkHelper sinkHelper;
-                sinkHelper = new ITMMXVSToolWindowEvents_SinkHelper();
+                ITMMXVSToolWindowEvents_SinkHelper sinkHelper = new ITMMXVSToolWindowEvents_SinkHelper();
                 int cookie;
-                cookie = 0;
                 m_ConnectionPoint.Advise(sinkHelper, out cookie);
                 sinkHelper.m_dwCookie = cookie;
                 sinkHelper.m_OnDeactivateDelegate = obj;
@@ -561,16 +474,13 @@ namespace BrilaVia {
             System.Threading.Monitor.Enter(this);
             try
             {
-                int count;
-                count = (m_aEventSinkHelpers == null) ? 0 : m_aEventSinkHelpers.Count;
-                int pos;
-                pos = 0;
+                int count = (m_aEventSinkHelpers == null) ? 0 : m_aEventSinkHelpers.Count;
+                int pos = 0;
                 if ((0 < count))
                 {
                     do
                     {
-                        ITMMXVSToolWindowEvents_SinkHelper sinkHelper;
-                        sinkHelper = ((ITMMXVSToolWindowEvents_SinkHelper)(m_aEventSinkHelpers[pos]));
+                        ITMMXVSToolWindowEvents_SinkHelper sinkHelper = ((ITMMXVSToolWindowEvents_SinkHelper)(m_aEventSinkHelpers[pos]));
                         if (((sinkHelper.m_OnDeactivateDelegate != null) && sinkHelper.m_OnDeactivateDelegate.Equals(obj)))
                         {
                             m_aEventSinkHelpers.RemoveAt(pos);
@@ -603,10 +513,8 @@ namespace BrilaVia {
                 {
                     Init();
                 }
-                ITMMXVSToolWindowEvents_SinkHelper sinkHelper;
-                sinkHelper = new ITMMXVSToolWindowEvents_SinkHelper();
+                ITMMXVSToolWindowEvents_SinkHelper sinkHelper = new ITMMXVSToolWindowEvents_SinkHelper();
                 int cookie;
-                cookie = 0;
                 m_ConnectionPoint.Advise(sinkHelper, out cookie);
                 sinkHelper.m_dwCookie = cookie;
                 sinkHelper.m_OnActivateDelegate = obj;
@@ -622,16 +530,13 @@ namespace BrilaVia {
             System.Threading.Monitor.Enter(this);
             try
             {
-                int count;
-                count = (m_aEventSinkHelpers == null) ? 0 : m_aEventSinkHelpers.Count;
-                int pos;
-                pos = 0;
+                int count = (m_aEventSinkHelpers == null) ? 0 : m_aEventSinkHelpers.Count;
+                int pos = 0;
                 if ((0 < count))
                 {
                     do
                     {
-                        ITMMXVSToolWindowEvents_SinkHelper sinkHelper;
-                        sinkHelper = ((ITMMXVSToolWindowEvents_SinkHelper)(m_aEventSinkHelpers[pos]));
+                        ITMMXVSToolWindowEvents_SinkHelper sinkHelper = ((ITMMXVSToolWindowEvents_SinkHelper)(m_aEventSinkHelpers[pos]));
                         if (((sinkHelper.m_OnActivateDelegate != null) && sinkHelper.m_OnActivateDelegate.Equals(obj)))
                         {
                             m_aEventSinkHelpers.RemoveAt(pos);
@@ -666,14 +571,14 @@ namespace BrilaVia {
         }
     }
     /// <summary>
-    /// Host-side editor interface called by the add-in. TypeLibType 4160 combines the dispatchable
+    /// Host-side editor interface called by the add-in. Its TypeLibType combines the dispatchable
     /// and dual flags, so calls can bind either through the vtable or by DispId. Keep the
     /// declaration order and the DispIds unchanged: the vtable slots follow the order, and
     /// late-bound callers use the IDs.
     /// </summary>
     [ComImport()]
     [Guid("829BCF54-4412-43F1-8A87-9795A6476959")]
-    [TypeLibType(((short)(4160)))]
+    [TypeLibType(TypeLibTypeFlags.FDual | TypeLibTypeFlags.FDispatchable)]
     public interface IMMXVSClient
     {
         /// <summary>
@@ -834,14 +739,14 @@ namespace BrilaVia {
         void ForceVisible([In()] int ToolID);
     }
     /// <summary>
-    /// IUnknown-only interface (InterfaceType 1), so calls go purely through the vtable. Method
-    /// order defines the slots, and any reordering breaks calls into the host. TypeLibType 256
+    /// IUnknown-only interface, so calls go purely through the vtable. Method
+    /// order defines the slots, and any reordering breaks calls into the host. FOleAutomation
     /// marks it as OLE Automation compatible.
     /// </summary>
     [ComImport()]
     [Guid("7DAE47CB-219A-4877-9670-521D17D9749E")]
-    [TypeLibType(((short)(256)))]
-    [InterfaceType(((short)(1)))]
+    [TypeLibType(TypeLibTypeFlags.FOleAutomation)]
+    [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
     public interface IMMXVSEditorCommands
     {
         /// <summary>
