@@ -89,11 +89,11 @@ namespace MMXVS2010
 				ErrCode=7;
                 // The cast yields null when the hosted control is not the expected form; the
                 // following Connect call then throws and is reported through ErrCode 8.
-                BrilaVia.BrilaViaForm FExplorer=explorerWindow.Object as BrilaVia.BrilaViaForm;
+                BrilaVia.BrilaViaForm explorer=explorerWindow.Object as BrilaVia.BrilaViaForm;
 				ErrCode=8;
 				// The explorer receives this client so it can call back the editing and navigation
 				// members below.
-				FExplorer.Connect(this);
+				explorer.Connect(this);
 				ErrCode=9;
 
 				// Create WELRETECToolWindow
@@ -143,13 +143,13 @@ namespace MMXVS2010
 			
 				// The event collector is created only after all three windows exist, because it is
 				// handed the explorer and indexer objects.
-				FEventCollector = new VSEventCollector(FExplorer, Indexer, outputWindowPane);
+				FEventCollector = new VSEventCollector(explorer, Indexer, outputWindowPane);
 				ErrCode=10;
 				FEventCollector.HookEvents(application);
 				ErrCode=11;
 
 				// Create CommandHandler
-				FCommandHandler=new CommandHandler(FExplorer, application, addInInstance, this);
+				FCommandHandler=new CommandHandler(explorer, application, addInInstance, this);
 				ErrCode=12;
 				// Commands raised by the handler are routed to the windows through
 				// CommandHandler_OnCommand.
@@ -185,12 +185,12 @@ namespace MMXVS2010
             // Remove MelviLio Explorer Window
 			if (explorerWindow != null)
 			{
-				BrilaVia.BrilaViaForm FExplorer = explorerWindow.Object as BrilaVia.BrilaViaForm;
+				BrilaVia.BrilaViaForm explorer = explorerWindow.Object as BrilaVia.BrilaViaForm;
 				// Each hosted form is disconnected before its window is closed, while the form
 				// object can still be reached through the window.
-				if (FExplorer != null)
-					FExplorer.Disconnect();
-				FExplorer = null;
+				if (explorer != null)
+					explorer.Disconnect();
+				explorer = null;
 				explorerWindow.Close(EnvDTE.vsSaveChanges.vsSaveChangesNo);
 				explorerWindow = null;
 			}
@@ -216,7 +216,7 @@ namespace MMXVS2010
 			}
 			if (FEditorCommands!=null)
 			{
-                ((BrilaVia.IMMXVSEditorCommands)FEditorCommands).Passivate();
+                FEditorCommands.Passivate();
                 FEditorCommands = null;
 			}
 			if (FCommandHandler!=null)
@@ -240,7 +240,7 @@ namespace MMXVS2010
         /// </summary>
         private OutputWindowPane AssureWELRETECOutputPane()
 		{
-			// the output window pane stored its guid as string
+			// the pane is named after the add-in's file description
             try
             {
                 if (application.Windows==null)
@@ -250,14 +250,14 @@ namespace MMXVS2010
                     return null;
                 EnvDTE.OutputWindow oow=(EnvDTE.OutputWindow)ow.Object;
                 // let's register ourselves if we have not done it yet
-                String Guid=AlvoLin.Utils.VersionResource.ThisVersionResource.FileDescription;
+                String paneName=AlvoLin.Utils.VersionResource.ThisVersionResource.FileDescription;
                 // OutputWindowPanes is indexed from 1, hence the loop bounds.
                 for (int i=1;i<=oow.OutputWindowPanes.Count;i++)
                 {
-                    if (oow.OutputWindowPanes.Item(i).Name==Guid)
+                    if (oow.OutputWindowPanes.Item(i).Name==paneName)
                         return oow.OutputWindowPanes.Item(i);
                 }
-                return oow.OutputWindowPanes.Add(Guid);
+                return oow.OutputWindowPanes.Add(paneName);
             }
             catch
             {
@@ -280,21 +280,21 @@ namespace MMXVS2010
 					BrilaVia.VSSourceIndexerForm Indexer=sourceIndexerWindow.Object as BrilaVia.VSSourceIndexerForm;
 					switch(Cmd)
 					{
-						case -2:
+						case CommandHandler.IndexerCmdShow:
                             // Maps handler ids -2..-6 to indexer commands 0, 1, 2, 10 and 11;
                             // other indexer ids are ignored.
                             Indexer.Command(0);
 							break;
-						case -3:
+						case CommandHandler.IndexerCmdSearch:
 							Indexer.Command(1);
 							break;
-						case -4:
+						case CommandHandler.IndexerCmdModuleSearch:
 							Indexer.Command(2);
 							break;
-                        case -5:
+                        case CommandHandler.IndexerCmdNextMatch:
                             Indexer.Command(10);
 							break;
-						case -6:
+						case CommandHandler.IndexerCmdPreviousMatch:
 							Indexer.Command(11);
 							break;
 					}
@@ -311,7 +311,7 @@ namespace MMXVS2010
 					if ((explorerWindow!=null) && (FEditorCommands!=null))
 					{
 						// -1 only shows the explorer and is not passed to the editor commands.
-						if (Cmd==-1)
+						if (Cmd==(int)ExplorerCommand.ShowCodeExplorer)
 						{
 							explorerWindow.Visible=true;
 							return;
@@ -320,18 +320,18 @@ namespace MMXVS2010
 						{
 							switch (Cmd)
 							{
-								case 62:
-								case 68:
-								case 73:
+								case (int)ExplorerCommand.LocateEntity:
+								case (int)ExplorerCommand.MemberSearchBar:
+								case (int)ExplorerCommand.ModuleSearch:
 									explorerWindow.Visible=true;
 									break;
 							}
 							// 68 and 73 also move focus into the explorer, after it has been made
 							// visible.
-							if ((Cmd==68) || (Cmd==73))
+							if ((Cmd==(int)ExplorerCommand.MemberSearchBar) || (Cmd==(int)ExplorerCommand.ModuleSearch))
 								explorerWindow.SetFocus();
 							if (FEditorCommands!=null)
-                                ((BrilaVia.IMMXVSEditorCommands)FEditorCommands).ExecuteCommand(Cmd);
+                                FEditorCommands.ExecuteCommand(Cmd);
 						}
 					}
 				}
@@ -431,8 +431,8 @@ namespace MMXVS2010
                 if (String.Compare(cmd.Name,cmdName,true)==0)
                 {
                     // The raised command gets empty strings for its input and output arguments.
-                    Object args=(Object)"";
-                    Object outv=(Object)"";
+                    Object args="";
+                    Object outv="";
                     cmds.Raise(cmd.Guid,cmd.ID,ref args, ref outv);
                     // Stops at the first match, so the command is raised at most once.
                     break;

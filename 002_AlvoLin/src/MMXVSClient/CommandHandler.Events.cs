@@ -50,10 +50,10 @@ namespace MMXVSClient {
     private void InitialWireButton(CommandBarButton Button, WELRETECAction Action) {
       Button.Tag = Action.Name;
       Button.TooltipText = Action.Hint;
-      if (!Action.wired) {
+      if (!Action.Wired) {
         Button.Click += new ClickEventHandler(ButtonClick);
         FWiredButtons.Add(Button);
-        Action.wired = true;
+        Action.Wired = true;
       }
     }
 

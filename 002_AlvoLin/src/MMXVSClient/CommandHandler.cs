@@ -442,8 +442,6 @@ namespace MMXVSClient {
     }
 
     private void InsertCommandBars() {
-      Bitmap NoImage = null;
-
       // Menus
       CommandBarPopup[] ContextSubMenus = new CommandBarPopup[MenuGroups];
       CommandBarPopup[] ToplevelSubMenus = new CommandBarPopup[MenuGroups];
@@ -475,7 +473,7 @@ namespace MMXVSClient {
       ToplevelSubMenus[0] = welretecMenu;
 
       // Create EditorPopup Menu
-      welretecEditorPopup = OfficeHelper.CreateCommandBarPopup(oCommandBars["Code Window"], "MelviLio Code Explorer", NoImage, 1, false);
+      welretecEditorPopup = OfficeHelper.CreateCommandBarPopup(oCommandBars["Code Window"], "MelviLio Code Explorer", null, 1, false);
       ContextSubMenus[0] = welretecEditorPopup;
      
       welretecToolbar = null;

@@ -5,7 +5,6 @@ namespace MMXVSClient
     using System.Drawing.Imaging;
     using System.IO;
     using System.Reflection;
-    using MMXVSClient;
 
     /// <summary>
     /// The menu action(base) class.
@@ -23,7 +22,7 @@ namespace MMXVSClient
         internal string Caption;
 
         /// <summary>
-        /// The send command integer, where the (see MMXVSClient.Tags) read the value.
+        /// The command id the action sends (a BrilaVia.ExplorerCommand or a CommandHandler id).
         /// </summary>
         internal int Cmd;
 
@@ -43,7 +42,7 @@ namespace MMXVSClient
         internal System.Drawing.Bitmap Image;
 
         /// <summary>
-        /// For now not used, but the idea is provide compatibility for wizards.
+        /// True while no IDE command exists for the action yet.
         /// </summary>
         internal bool IsNew;
 
@@ -63,11 +62,11 @@ namespace MMXVSClient
         internal bool Separator;
 
         /// <summary>
-        /// For now not used.
+        /// The command's current key bindings, joined by commas.
         /// </summary>
         internal string Tag;
 
-        internal bool wired;
+        internal bool Wired;
 
         /// <summary>
         /// It Initializes a new instance of the <see cref="WELRETECAction" /> class.
@@ -114,7 +113,7 @@ namespace MMXVSClient
             }
             this.Cmd = ACmd;
             // Every new action starts unwired.
-            this.wired = false;
+            this.Wired = false;
             this.Separator = ASeparator;
             this.Binding = ABinding;
             this.Group = AGroup;
@@ -178,12 +177,10 @@ namespace MMXVSClient
                 return;
             }
 
-            System.IO.Stream st = null;
             Assembly thisAssembly = Assembly.GetExecutingAssembly();
             // Names are built as prefix, dot, image name and ".bmp", so "Open" looks up
             // "MMXVS2010.Open.bmp". Matching is case-sensitive.
-            string strName = "MMXVS2010" + ".";
-            st = thisAssembly.GetManifestResourceStream(strName + imageName + ".bmp");
+            System.IO.Stream st = thisAssembly.GetManifestResourceStream("MMXVS2010." + imageName + ".bmp");
             // GetManifestResourceStream returns null when no resource has that name, and then
             // Image stays null.
             if (st != null)
@@ -193,7 +190,6 @@ namespace MMXVSClient
                 using (System.Drawing.Image streamImage = System.Drawing.Image.FromStream(st))
                     this.Image = new System.Drawing.Bitmap(streamImage);
                 st.Close();
-                st = null;
             }
         }
     }

@@ -18,8 +18,7 @@ namespace AlvoLin.Utils
         {
             // Only the directory part is kept, so the result names the folder that holds the
             // loaded assembly.
-            string result = Path.GetDirectoryName(FileUtils.GetModuleName());
-            return result;
+            return Path.GetDirectoryName(FileUtils.GetModuleName());
         }
 
         /// <summary>
@@ -30,8 +29,7 @@ namespace AlvoLin.Utils
         {
             // Full path, file name included, of the assembly that contains this code, not of the
             // host process.
-            string result = Assembly.GetExecutingAssembly().Location;
-            return result;
+            return Assembly.GetExecutingAssembly().Location;
         }
 
         /// <summary>

@@ -21,8 +21,7 @@ namespace AlvoLin.Utils
         {
             // Red goes in the low byte, green in the next and blue in bits 16-23, the Win32
             // COLORREF layout. RGB(0x12, 0x34, 0x56) gives 0x563412.
-            int result = ((b << 8 | g) << 8 | r);
-            return result;
+            return ((b << 8 | g) << 8 | r);
         }
 
         /// <summary>
@@ -129,8 +128,7 @@ namespace AlvoLin.Utils
         {
             // This is the inverse of RGB: 0x563412 yields R 0x12, G 0x34, B 0x56. The
             // three-argument FromArgb sets alpha to 255, and the top byte of rgb is ignored.
-            System.Drawing.Color result = System.Drawing.Color.FromArgb(GetRValue(rgb), GetGValue(rgb), GetBValue(rgb));
-            return result;
+            return System.Drawing.Color.FromArgb(GetRValue(rgb), GetGValue(rgb), GetBValue(rgb));
         }
 
         /// <summary>
@@ -141,12 +139,12 @@ namespace AlvoLin.Utils
         internal static stdole.IPictureDisp GetIPictureDispFromHandle(IntPtr hIntPtr)
         {
             object result = null;
-            System.Guid nGuid = new Guid("00020400-0000-0000-C000-000000000046");
+            System.Guid iidIDispatch = new Guid("00020400-0000-0000-C000-000000000046");
             Win32APILibrary.PICTDESC nPicDesc = new Win32APILibrary.PICTDESC(hIntPtr);
             // The third argument 1 is the OLE fOwn flag, so the picture object takes over the
             // handle and destroys it when the picture is released. The caller must not free it as
             // well.
-            Win32APILibrary.OleCreatePictureIndirect(ref nPicDesc, ref nGuid, 1, ref result);
+            Win32APILibrary.OleCreatePictureIndirect(ref nPicDesc, ref iidIDispatch, 1, ref result);
             // If result does not end up as an IPictureDisp, the cast yields null.
             return result as stdole.IPictureDisp;
         }

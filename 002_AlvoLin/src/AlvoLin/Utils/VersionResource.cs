@@ -37,7 +37,7 @@ namespace AlvoLin.Utils
                 // FullName is the assembly display name with version, culture and key token, not a
                 // file path.
                 this.FFileName = thisAssembly.FullName;
-                this.FVersion = thisAssembly.GetName().Version.Clone() as System.Version;
+                this.FVersion = thisAssembly.GetName().Version;
                 this.FFileVersion = String.Format("{0}.{1}.{2} build {3}",
                     this.FVersion.Major, this.FVersion.Minor, this.FVersion.Revision, this.FVersion.Build);
             }
