@@ -134,17 +134,17 @@ namespace AlvoLin.Utils
         /// <summary>
         ///  Create an IPictureDisp object from an Icon/Bitmap handle.
         /// </summary>
-        /// <param name="hIntPtr">The HBitmap value.</param>
+        /// <param name="hBitmap">The HBitmap value.</param>
         /// <returns>The IPictureDisp object.</returns>
-        internal static stdole.IPictureDisp GetIPictureDispFromHandle(IntPtr hIntPtr)
+        internal static stdole.IPictureDisp GetIPictureDispFromHandle(IntPtr hBitmap)
         {
             object result = null;
             System.Guid iidIDispatch = new Guid("00020400-0000-0000-C000-000000000046");
-            Win32APILibrary.PICTDESC nPicDesc = new Win32APILibrary.PICTDESC(hIntPtr);
+            Win32APILibrary.PICTDESC picDesc = new Win32APILibrary.PICTDESC(hBitmap);
             // The third argument 1 is the OLE fOwn flag, so the picture object takes over the
             // handle and destroys it when the picture is released. The caller must not free it as
             // well.
-            Win32APILibrary.OleCreatePictureIndirect(ref nPicDesc, ref iidIDispatch, 1, ref result);
+            Win32APILibrary.OleCreatePictureIndirect(ref picDesc, ref iidIDispatch, 1, ref result);
             // If result does not end up as an IPictureDisp, the cast yields null.
             return result as stdole.IPictureDisp;
         }
